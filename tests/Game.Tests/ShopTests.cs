@@ -202,4 +202,24 @@ public class ShopTests : Play
         Assert.Equal("1/5", Text("CookNumText"));
         NoExceptions();
     }
+
+    [Fact]
+    public void RefreshDiscountAndPriceLevelsLowerWhatTheShopAsks()
+    {
+        ToWonDay();
+        GoodCardShop.GOOD_CARD_UPDATE(2);
+        GoodCardShop.GOOD_CARD_BUYING(1);
+        Do("wait 1");
+        Assert.Equal("刷新食谱$1", Text("RefBookButton/Text"));
+        int gold = Gold;
+        Do("click RefBookButton", "wait 4");
+        Assert.Equal(gold - 1, Gold);
+
+        Card staff = Offers.First(c => c.addCardType.cardType == AddCardType.CardType.isCookCard);
+        int price = (int)(staff.addCardType.cookCard.GetPrice(false) * 0.75f);
+        Do($"hover CookShopGroup/{staff.name}", "wait 0.5");
+        Assert.Equal("打折售价:" + price, Text("Show3"));
+        Buy(staff);
+        Assert.Equal(gold - 1 - price, Gold);
+    }
 }
