@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Threading;
 using UnityEngine;
 using DG.Tweening;
 using TMPro;
@@ -15,8 +13,6 @@ using Cysharp.Threading.Tasks;
 /// </summary>
 public class BookCardDeck : MonoBehaviour
 {
-    [SerializeField] private Card selectedCard;
-    [SerializeReference] private Card hoveredCard;
     [SerializeField] private GameObject CardSoltPrefab;
     [SerializeField] private GameObject PopWindowPrefab;
 
@@ -28,7 +24,6 @@ public class BookCardDeck : MonoBehaviour
     // One per recipe, One to Five.
     [SerializeField] BookCard[] cardtypes;
 
-    private const float tweenCardReturn = 2;
     private int cardNameCount;
     [Header("打开食谱")]
     public bool isShowBookCard = false;
@@ -100,12 +95,9 @@ public class BookCardDeck : MonoBehaviour
             return;
         }
         card.transform.parent.transform.SetParent(parent);
-        //让它注册到BookCardDeck上
+        //让它注册到BookCardDeck上: a show card is only read, not picked
         card.PointerEnterEvent.AddListener(CardPointerEnter);
-        card.PointerExitEvent.AddListener(CardPointerExit);
-        card.BeginDragEvent.AddListener(BeginDrag);
-        card.EndDragEvent.AddListener(EndDrag);
-        card.OnSelectedChanged += OnCardSelectionChanged;
+        card.itcanbeSelect = false;
 
         card.name = cardNameCount + "";
         card.Deselect();
@@ -227,7 +219,7 @@ public class BookCardDeck : MonoBehaviour
 
     #region Private Function
 
-    private BookCard GetBookCard(BookCard.BookCardType kind)
+    public BookCard GetBookCard(BookCard.BookCardType kind)
     {
         foreach (BookCard bookCard in cardtypes)
         {
@@ -341,21 +333,22 @@ public class BookCardDeck : MonoBehaviour
             DeshowOther();
             AudioManager.GetInstance().Play(AudioName.AtherButton);
             bookCardShowPanel.SetActive(true);
-            DoPopWindowScaleAndActive(PopWindow, true);
+            PopWindow.GetComponent<RectTransform>().DOAnchorPos(new Vector2(500, 100), 0.5f);
             await UniTask.Delay(TimeSpan.FromSeconds(.5));
             foreach (var item in cards_show)//显示他们
             {
-                DoCardScaleAndActive(item.cardVisual.gameObject, true);
+                item.cardVisual.gameObject.SetActive(true);
+                item.cardVisual.transform.DOScale(1f, 0.2f);
             }
         }
         else//关闭卡堆
         {
             foreach (var item in cards_show)//关闭他们
             {
-                DoCardScaleAndActive(item.cardVisual.gameObject, false);
+                item.cardVisual.transform.DOScale(0f, 0.2f);
             }
             await UniTask.Delay(TimeSpan.FromSeconds(.5));
-            DoPopWindowScaleAndActive(PopWindow, false);
+            PopWindow.GetComponent<RectTransform>().DOAnchorPos(new Vector2(2000, 100), 0.5f);
             bookCardShowPanel.SetActive(false);
         }
         await UniTask.Delay(TimeSpan.FromSeconds(.5));
@@ -364,91 +357,13 @@ public class BookCardDeck : MonoBehaviour
 
     private readonly List<Card> cards_show = new List<Card>();
 
-    private void DoCardScaleAndActive(GameObject card_, bool isActive)
-    {
-        if (isActive)
-        {
-            card_.transform.localScale = Vector3.zero;
-            card_.SetActive(true);
-            card_.transform.DOScale(1.2f, 0.2f).OnComplete(() =>
-            {
-                card_.transform.DOScale(1f, 0.2f);
-            });
-        }
-        else
-        {
-            card_.transform.DOScale(1.1f, 0.2f).OnComplete(() =>
-            {
-                card_.transform.DOScale(0f, 0.2f).OnComplete(() =>
-                {
-                    card_.SetActive(false);
-                });
-            });
-        }
-    }
-
-    private void DoPopWindowScaleAndActive(GameObject popWindow, bool isActive)
-    {
-        if (isActive)
-        {
-            popWindow.transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(500, 100), 0.5f).OnComplete(() =>
-            {
-                popWindow.transform.DOScale(1.1f, 0.2f).OnComplete(() =>
-                {
-                    popWindow.transform.DOScale(1f, 0.2f);
-                });
-            });
-        }
-        else
-        {
-            popWindow.transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(2000, 100), 0.5f);
-        }
-    }
-
     #endregion
 
-    #region Card Drag & Hover
-
-    private void BeginDrag(Card card)
-    {
-        selectedCard = card;
-    }
-
-    private void EndDrag(Card card)
-    {
-        if (selectedCard == null)
-        {
-            return;
-        }
-        selectedCard.transform.DOLocalMove(selectedCard.Selected ? new Vector3(0, selectedCard.selectionOffset, 0) : Vector3.zero, tweenCardReturn).SetEase(Ease.OutBack);
-        selectedCard = null;
-    }
+    #region Hover
 
     private async void CardPointerEnter(Card card)
     {
-        hoveredCard = card;
-        await ShowBookCard(hoveredCard);
-    }
-
-    private async void CardPointerExit(Card card)
-    {
-        hoveredCard = null;
-        await ShowBookCard(hoveredCard);
-    }
-
-    void OnCardSelectionChanged(Card card)
-    {
-        StartCoroutine(Refresh_ItcanbeSelect());
-    }
-
-    internal static IEnumerator Refresh_ItcanbeSelect()
-    {
-        // One frame later, so this runs after the selection change has been handled.
-        yield return null;
-        foreach (var c in CardList.Instance.bookcards)
-        {
-            c.itcanbeSelect = false;
-        }
+        await ShowBookCard(card);
     }
 
     #endregion
@@ -478,50 +393,11 @@ public class BookCardDeck : MonoBehaviour
             var cost = (isfreecard ? "免费" : ((price_percent == 1 ? "" : price_percent == 0.75 ? "打折" : "清仓")) + "售价:" +
                 $"{(int)(bookcard.GetPrice() * price_percent)}");
 
-            var CTList = new List<UniTask>();
-            CTList.Add(ShowTextWithFadeInOnly(show_name.GetComponentsInChildren<TextMeshProUGUI>()[0], name, time));
-            CTList.Add(ShowTextWithFadeInOnly(show_description.GetComponentsInChildren<TextMeshProUGUI>()[0], description, time));
-            CTList.Add(ShowTextWithFadeInOnly(show_cost.GetComponentsInChildren<TextMeshProUGUI>()[0], cost, time));
-            await UniTask.WhenAll(CTList);
+            show_name.GetComponentsInChildren<TextMeshProUGUI>()[0].text = name;
+            show_description.GetComponentsInChildren<TextMeshProUGUI>()[0].text = description;
+            show_cost.GetComponentsInChildren<TextMeshProUGUI>()[0].text = cost;
         }
-    }
-
-    private async UniTask ShowTextWithFadeInOnly(
-    TMP_Text textComponent,
-    string message,
-    float duration = 0.4f,
-    CancellationToken ct = default)
-    {
-        if (textComponent == null)
-        {
-            return;
-        }
-        var cg = textComponent.TryGetComponent<CanvasGroup>(out CanvasGroup canvas) ? canvas : textComponent.gameObject.AddComponent<CanvasGroup>();
-        textComponent.text = message;
-        cg.alpha = 0f;
-        float validDuration = Mathf.Clamp(duration, 0.05f, 1f);
-        await DoFade(cg, 0f, 1f, validDuration, ct);
-    }
-
-    private async UniTask DoFade(CanvasGroup cg, float from, float to, float duration, CancellationToken ct)
-    {
-        await UniTask.Create(async (token) =>
-        {
-            var alphaTween = cg
-                .DOFade(to, duration)
-                .From(from)
-                .SetEase(Ease.OutQuad);
-            while (alphaTween.IsActive() && !alphaTween.IsComplete())
-            {
-                token.ThrowIfCancellationRequested();
-                await UniTask.Yield(token);
-            }
-            if (token.IsCancellationRequested)
-            {
-                alphaTween.Kill();
-                throw new OperationCanceledException(token);
-            }
-        }, ct);
+        await UniTask.Yield();
     }
 
     #endregion

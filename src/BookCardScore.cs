@@ -33,10 +33,6 @@ public class BookCardScore : MonoBehaviour
     [SerializeField] private TextMeshProUGUI targetText;
     [SerializeField] private TextMeshProUGUI scoreAllText;
 
-    [Header("食谱")]
-    // One per recipe, One to Five: base score and power.
-    [SerializeField] private BookCard[] cardtypes;
-
     #endregion
 
     #region Score
@@ -73,7 +69,7 @@ public class BookCardScore : MonoBehaviour
     /// </summary>
     public void Pre_Score_And_Power(BookCard.BookCardType kind, CardBoss boss = null)
     {
-        BookCard bookCard = GetBookCard(kind);
+        BookCard bookCard = BookCardDeck.Instance.GetBookCard(kind);
         if (kind == BookCard.BookCardType.None || bookCard == null)
         {
             bookNameText.text = "食谱:";
@@ -163,18 +159,6 @@ public class BookCardScore : MonoBehaviour
     #endregion
 
     #region Private Function
-
-    private BookCard GetBookCard(BookCard.BookCardType kind)
-    {
-        foreach (BookCard bookCard in cardtypes)
-        {
-            if (bookCard.cardType == kind)
-            {
-                return bookCard;
-            }
-        }
-        return null;
-    }
 
     private void ShowScore()
     {
