@@ -24,7 +24,7 @@ namespace UnityStandIn
                     var level = new List<FieldInfo>();
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (f.IsInitOnly || f.IsNotSerialized) continue;
+                        if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                         if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false) && !f.IsDefined(typeof(SerializeReference), false)) continue;
                         if (!IsSerializable(f.FieldType)) continue;
                         level.Add(f);
@@ -54,7 +54,7 @@ namespace UnityStandIn
             if (typeof(Object).IsAssignableFrom(t) || typeof(UnityEventBase).IsAssignableFrom(t)) return true;
             if (t.IsAbstract || t.IsInterface || t.IsGenericTypeDefinition || typeof(Delegate).IsAssignableFrom(t)) return false;
             // [Serializable] classes and structs of the game and the engine (not .NET's own collections).
-            return (t.Attributes & TypeAttributes.Serializable) != 0 && !(t.Namespace ?? "").StartsWith("System");
+            return t.IsDefined(typeof(SerializableAttribute), false) && !(t.Namespace ?? "").StartsWith("System");
         }
 
         /// <summary>A UnityEngine.Object, or a list or array of them (JsonUtility leaves these out).</summary>
