@@ -148,29 +148,29 @@ namespace UnityStandIn
             string[] names = path.Split('/', StringSplitOptions.RemoveEmptyEntries);
             foreach (GameObject root in Engine.RootObjects)
             {
-                GameObject found = Find(root, names, 0, true);
+                GameObject found = Find(root, names, 0);
                 if (found != null) return found;
             }
             return null;
         }
 
-        static GameObject Find(GameObject obj, string[] names, int index, bool self)
+        static GameObject Find(GameObject obj, string[] names, int index)
         {
             if (!obj.activeInHierarchy) return null;
-            if (self && obj.name == names[index])
+            if (obj.name == names[index])
             {
                 if (index == names.Length - 1) return obj;
                 GameObject below = FindBelow(obj, names, index + 1);
                 if (below != null) return below;
             }
-            return self ? FindBelow(obj, names, index) : null;
+            return FindBelow(obj, names, index);
         }
 
         static GameObject FindBelow(GameObject obj, string[] names, int index)
         {
             foreach (Transform child in obj.transform)
             {
-                GameObject found = Find(child.gameObject, names, index, true);
+                GameObject found = Find(child.gameObject, names, index);
                 if (found != null) return found;
             }
             return null;
