@@ -47,9 +47,6 @@ public class GameRoot : MonoBehaviour
     /// </summary>
     void Start()
     {
-        if (instance != this)
-            return;
-
         S_Start start = new S_Start();
         SceneControl_Root.dict_scene.Add(start.SceneName, start);
 

@@ -101,8 +101,9 @@ namespace UnityStandIn
             Hook(TaskStep);
             context.Drain();
 
+            // As in Unity, an object destroyed before its first frame (e.g. from Awake) never starts.
             foreach (Behaviour b in enabledBefore)
-                if (!b.started && b.isOn && !b.destroyed)
+                if (!b.started && b.isOn && !b.destroyed && !b.destroyQueued && !b.gameObject.destroyQueued)
                 {
                     b.started = true;
                     Send(b, "Start");
