@@ -79,7 +79,7 @@ public class CheckoutPanel : BasePanel
     }
 
     /// <summary>
-    /// Timeline is about 0.5 s slide-in, up to 1 s fade (clamped), 3 s hold, then 0.5 s slide-out
+    /// Timeline is about 0.5 s slide-in, up to 1 s fade (clamped), 3 s hold, then 1 s slide-out
     /// before Pop. Only the fade and the last delay observe cts.
     /// </summary>
     private async UniTask AutoEnterGame()
@@ -89,7 +89,7 @@ public class CheckoutPanel : BasePanel
         await ShowTextWithFadeInOnly(Word_Text, GetWord(_BossList), duration: 4.0f, ct: cts.Token);
         await UniTask.Delay(TimeSpan.FromSeconds(3));
         DoMove(1);
-        await UniTask.Delay(TimeSpan.FromSeconds(0.5), cancellationToken: cts.Token);
+        await UniTask.Delay(TimeSpan.FromSeconds(1), cancellationToken: cts.Token);
         GameRoot.GetInstance().UIManager_Root.Pop();
     }
 
@@ -176,10 +176,9 @@ public class CheckoutPanel : BasePanel
                 .From(from, true)
                 .SetEase(Ease.OutQuad);
 
-            while (alphaTween.IsActive() && !alphaTween.IsComplete())
+            while (alphaTween.IsActive() && !alphaTween.IsComplete() && !token.IsCancellationRequested)
             {
-                token.ThrowIfCancellationRequested();
-                await UniTask.Yield(token);
+                await UniTask.Yield();
             }
 
             if (token.IsCancellationRequested)

@@ -413,10 +413,9 @@ public class CookCardDeck : MonoBehaviour
             var alphaTween = cg.DOFade(to, duration).From(from, true).SetEase(Ease.OutQuad);
 
             // 等待动画完成，轮询 + 取消支持
-            while (alphaTween.IsActive() && !alphaTween.IsComplete())
+            while (alphaTween.IsActive() && !alphaTween.IsComplete() && !token.IsCancellationRequested)
             {
-                token.ThrowIfCancellationRequested();
-                await UniTask.Yield(token);
+                await UniTask.Yield();
             }
 
             if (token.IsCancellationRequested)

@@ -143,7 +143,13 @@ public class FilePanel : BasePanel
     /// </summary>
     private async UniTask ExitGame(string button)
     {
+        // A slot click still inside its delay goes first; once leaving, no slot can be clicked.
+        if (isone_TAG)
+        {
+            return;
+        }
         UIMethod.GetInstance().GetOrAddComponentInChild<Button>(ActiveObj, button).interactable = false;
+        UIMethod.GetInstance().GetOrAddComponent<CanvasGroup>(ActiveObj).interactable = false;
         AudioManager.GetInstance().Play(AudioName.Button);
         DoMoveButton(isMove: -1);
         // 500 ms matches the 0.5 s exit tweens, so the panel is popped only after they finish.
@@ -266,6 +272,7 @@ public class FilePanel : BasePanel
             bossList2.SetBossType(bossList2.cardSave.seed);
             bossList3.SetBossType(bossList3.cardSave.seed);
             bossList4.SetBossType(bossList4.cardSave.seed);
+            ChangeSaveShow();
             load___Index = 0;
             for (int i = 1; i <= 4; i++)
             {
@@ -409,13 +416,15 @@ public class FilePanel : BasePanel
                 if (load___Index == save_num)
                 {
 
-                    LoadButton_Text.text = "确认种子";
+                    LoadButton_Text.text = "选择种子";
                     load___Index = 0;
                 }
 
             }
             DoMoveButton(9);
             Debug.Log("dele___Index = " + load___Index);
+            // Labels left with the empty-seed prompt show their stored seed again.
+            ChangeSaveShow();
             // Setting text notifies OnSeedInputChanged, which rewrites the label with the same
             // seed. With no slot picked the field is cleared and the handler changes nothing.
             seedChange_InputField.text = load___Index != 0 ? GetBossList(load___Index).cardSave.seed.ToString() : "";
@@ -449,6 +458,8 @@ public class FilePanel : BasePanel
             string filteredText = new string(inputText.Where(c => char.IsDigit(c)).ToArray());
             // Without notify, setting the text would call this handler again.
             seedChange_InputField.SetTextWithoutNotify(filteredText); // 避免递归调用
+            // The digits that are left are then taken as if typed.
+            OnSeedInputChanged(filteredText);
         }
         //如果输入的种子可内容溢出
         else if (inputText.Length > 6)
@@ -456,6 +467,7 @@ public class FilePanel : BasePanel
             // 截断超过6位的字符
             string validText = inputText.Substring(0, 6);
             seedChange_InputField.SetTextWithoutNotify(validText);
+            OnSeedInputChanged(validText);
         }
         // 在这里处理有效的输入内容，比如更新种子
         else if (isload && load___Index != 0)

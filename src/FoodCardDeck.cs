@@ -162,8 +162,8 @@ public class FoodCardDeck : MonoBehaviour
         timerText.text = num.ToString();
     }
     /// <summary>
-    /// Passing a foodCard draws a matching type. When none matches, the last card is drawn anyway.
-    /// On an empty pile it logs and returns null.
+    /// Passing a foodCard draws a matching type. When none matches, nothing is drawn and null is
+    /// returned. On an empty pile it logs and returns null.
     /// </summary>
     public Card GetCard(FoodCard foodCard = null)
     {
@@ -194,10 +194,11 @@ public class FoodCardDeck : MonoBehaviour
             if (cards[i].addCardType.foodCard.cardType == foodCard.cardType)
             {
                 (cards[cards.Count - 1], cards[i]) = (cards[i], cards[cards.Count - 1]);
-                break;
+                return cards[cards.Count - 1];
             }
         }
-        return cards[cards.Count - 1];
+        // No card of that kind: nothing is drawn.
+        return null;
     }
     private Card Random(List<Card> cards)
     {
@@ -435,11 +436,10 @@ public class FoodCardDeck : MonoBehaviour
         {
             var alphaTween = cg.DOFade(to, duration).From(from).SetEase(Ease.OutQuad);
             // Polls each frame until the tween finishes or is killed somewhere else. Cancelling
-            // stops the wait but not the tween itself.
-            while (alphaTween != null && alphaTween.IsActive() && !alphaTween.IsComplete())
+            // ends the wait and kills the tween.
+            while (alphaTween != null && alphaTween.IsActive() && !alphaTween.IsComplete() && !token.IsCancellationRequested)
             {
-                token.ThrowIfCancellationRequested();
-                await UniTask.Yield(token);
+                await UniTask.Yield();
             }
             if (token.IsCancellationRequested)
             {

@@ -19,6 +19,12 @@ public class FoodCardGiveup : MonoBehaviour
     {
         rect = GetComponent<RectTransform>();
     }
+    void OnDestroy()
+    {
+        // Stops a card loop that is still waiting, so it does not go on with destroyed cards.
+        cts.Cancel();
+        cts.Dispose();
+    }
     /// <summary>
     /// 转移卡片
     /// </summary>

@@ -400,84 +400,86 @@ public class FoodCardGroup : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs forever by calling itself after each pass; returns while the shop is open or an
-    /// instance is missing end the loop.
+    /// Runs forever, one pass after another; returns while the shop is open or an instance is
+    /// missing end the loop.
     /// </summary>
     private async UniTask AutoRefreshCards()
     {
-        await UniTask.Delay(TimeSpan.FromSeconds(0.25f));
+        while (true)
+        {
+            await UniTask.Delay(TimeSpan.FromSeconds(0.25f));
 
-        if (FoodCardDeck.Instance == null || CardList.Instance == null)
-        {
-            return;
-        }
-        if (isStopGame)
-        {
-            AudioManager.GetInstance().Stop(AudioName.Move);
-        }
-        else if (cardCount < MAXCardCount - CardList.Instance.cardBoss.IsHomeless())
-        {
-            // The shop is checked again after every await, because it can open at any point during
-            // the refresh.
-            if (GoodCardShop.Instance.isOpenedShop)
+            if (FoodCardDeck.Instance == null || CardList.Instance == null)
             {
                 return;
             }
-            if (FoodCardDeck.Instance&& !isStopGame)
+            if (isStopGame)
             {
-                Card card_temp = FoodCardDeck.Instance.GetCard();
+                AudioManager.GetInstance().Stop(AudioName.Move);
+            }
+            else if (cardCount < MAXCardCount - CardList.Instance.cardBoss.IsHomeless())
+            {
+                // The shop is checked again after every await, because it can open at any point
+                // during the refresh.
                 if (GoodCardShop.Instance.isOpenedShop)
                 {
                     return;
                 }
-                if (!card_temp || isStopGame)
+                if (FoodCardDeck.Instance&& !isStopGame)
                 {
-                    Debug.LogError("无法找到FoodCardDeck失败");
-                    await UniTask.Delay(TimeSpan.FromSeconds(0.25f));
-                }
-                else
-                {
-                    await AwaitTime(FoodCardDeck.Instance, card_temp);
+                    Card card_temp = FoodCardDeck.Instance.GetCard();
                     if (GoodCardShop.Instance.isOpenedShop)
                     {
                         return;
                     }
-                    if (CardList.Instance && !isStopGame)
+                    if (!card_temp || isStopGame)
                     {
-                        await Refresh_Card(card_temp, RefreshCardStartTransform);
+                        Debug.LogError("无法找到FoodCardDeck失败");
+                        await UniTask.Delay(TimeSpan.FromSeconds(0.25f));
+                    }
+                    else
+                    {
+                        await AwaitTime(FoodCardDeck.Instance, card_temp);
                         if (GoodCardShop.Instance.isOpenedShop)
                         {
                             return;
                         }
                         if (CardList.Instance && !isStopGame)
                         {
-                            OnCardSelectionChanged(null);
-                            CardList.Instance.SaveCard();
+                            await Refresh_Card(card_temp, RefreshCardStartTransform);
+                            if (GoodCardShop.Instance.isOpenedShop)
+                            {
+                                return;
+                            }
+                            if (CardList.Instance && !isStopGame)
+                            {
+                                OnCardSelectionChanged(null);
+                                CardList.Instance.SaveCard();
+                            }
+                            else
+                            {
+                                Debug.LogError("无法找到FoodCardDeck失败");
+                                await UniTask.Delay(TimeSpan.FromSeconds(0.25f));
+                            }
                         }
                         else
                         {
-                            Debug.LogError("无法找到FoodCardDeck失败");
+                            Debug.LogError("无法找到CardList.Instance失败");
                             await UniTask.Delay(TimeSpan.FromSeconds(0.25f));
                         }
                     }
-                    else
-                    {
-                        Debug.LogError("无法找到CardList.Instance失败");
-                        await UniTask.Delay(TimeSpan.FromSeconds(0.25f));
-                    }
+                }
+                else
+                {
+                    Debug.LogError("无法找到FoodCardDeck失败");
+                    await UniTask.Delay(TimeSpan.FromSeconds(0.25f));
                 }
             }
             else
             {
-                Debug.LogError("无法找到FoodCardDeck失败");
                 await UniTask.Delay(TimeSpan.FromSeconds(0.25f));
             }
         }
-        else
-        {
-            await UniTask.Delay(TimeSpan.FromSeconds(0.25f));
-        }
-        await AutoRefreshCards();
     }
 
     private async UniTask AwaitTime(FoodCardDeck deck, Card card)

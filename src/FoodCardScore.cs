@@ -17,6 +17,12 @@ public class FoodCardScore : MonoBehaviour
     {
         rect = GetComponent<RectTransform>();
     }
+    void OnDestroy()
+    {
+        // Stops a card loop that is still waiting, so it does not go on with destroyed cards.
+        cts.Cancel();
+        cts.Dispose();
+    }
     
     /// <summary>
     /// 移动牌堆
@@ -26,7 +32,7 @@ public class FoodCardScore : MonoBehaviour
         for (int i = 0; i < cards.Count; i++)
         {      
             // Each card waits its delay before moving, so the first move also lands one delay
-            // after the call; the token is never cancelled in this class.
+            // after the call; the token is cancelled when this object is destroyed.
             await UniTask.Delay((int)(time * 1000), cancellationToken: cts.Token);//给延迟
             cardDeck.SetGroupNum(-1, MAXCardCount, true);
             cardDeck.SetScoreNum(i + 1, 5);

@@ -160,16 +160,22 @@ public class GoodCardDeck : MonoBehaviour
 
     private Card FindCard(List<Card> cards, GoodCard goodCard)//找指定的卡
     {
+        bool found = false;
         for (int i = 0; i < cards.Count; i++)
         {
             //因为GoodCard是ScriptableObject对象，所以不会存在创建新的情况（直接拿文件）
             if (cards[i].addCardType.goodCard.cardType == goodCard.cardType)
             {
-                // Tuple swap of the match with the last element. If nothing matches, the last card
-                // is the one returned and used.
+                // Tuple swap of the match with the last element. If nothing matches, no card is
+                // used and null is returned.
                 cards[cards.Count - 1] = (cards[i], cards[i] = cards[cards.Count - 1]).Item1;
+                found = true;
                 break;
             }
+        }
+        if (!found)
+        {
+            return null;
         }
         // The use is fired without awaiting, so the caller continues before it finishes.
         _ = cards[cards.Count - 1].addCardType.goodCard.UseGoodCard();//第一张直接购买
@@ -405,10 +411,9 @@ public class GoodCardDeck : MonoBehaviour
                 .SetEase(Ease.OutQuad);
             // Polls each frame rather than awaiting the tween, so cancellation can stop it; a
             // tween killed elsewhere ends the loop early.
-            while (alphaTween.IsActive() && !alphaTween.IsComplete())
+            while (alphaTween.IsActive() && !alphaTween.IsComplete() && !token.IsCancellationRequested)
             {
-                token.ThrowIfCancellationRequested();
-                await UniTask.Yield(token);
+                await UniTask.Yield();
             }
             if (token.IsCancellationRequested)
             {

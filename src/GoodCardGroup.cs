@@ -68,6 +68,7 @@ public class GoodCardGroup : MonoBehaviour
             // Counts finished hide tweens; the panel closes only when every card's shrink has
             // completed.
             int completeCount = 0;
+            int hideCount = CardList.Instance.goodGroupcards.Count;
 
             // With no cards the loop below starts no tweens, so the completion count would never
             // close the panel.
@@ -84,9 +85,9 @@ public class GoodCardGroup : MonoBehaviour
                     {
                         card.cardVisual.gameObject.SetActive(false);
                         completeCount++;
-                        // Compares against the live list count, so a card added or removed
-                        // mid-animation shifts when the panel closes.
-                        if (completeCount == CardList.Instance.goodGroupcards.Count)
+                        // Compares against the count when the hide began, so a card added
+                        // mid-animation does not keep the panel open.
+                        if (completeCount == hideCount)
                         {
                             GoodGroupPanel.SetActive(false);
                         }

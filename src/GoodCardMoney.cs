@@ -172,10 +172,9 @@ public class GoodCardMoney : MonoBehaviour
 
             // The tween is polled each frame so the cancellation token can stop it partway
             // through.
-            while (tween.IsActive() && !tween.IsComplete())
+            while (tween.IsActive() && !tween.IsComplete() && !token.IsCancellationRequested)
             {
-                token.ThrowIfCancellationRequested();
-                await UniTask.Yield(token);
+                await UniTask.Yield();
             }
 
             // Kills the tween on cancel so it does not keep writing to the text afterwards.
@@ -239,10 +238,9 @@ public class GoodCardMoney : MonoBehaviour
             // whatever came before.
             var tween = cg.DOFade(to, duration).From(from).SetEase(Ease.Linear);
 
-            while (tween.IsActive() && !tween.IsComplete())
+            while (tween.IsActive() && !tween.IsComplete() && !token.IsCancellationRequested)
             {
-                token.ThrowIfCancellationRequested();
-                await UniTask.Yield(token);
+                await UniTask.Yield();
             }
 
             if (token.IsCancellationRequested)

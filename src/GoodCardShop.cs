@@ -962,10 +962,9 @@ public class GoodCardShop : MonoBehaviour
                          .SetEase(Ease.OutQuad); // 平滑曲线（避免线性突兀）
 
             // 等待Tween完成（同时监听取消令牌）
-            while (tween.IsActive() && !tween.IsComplete())
+            while (tween.IsActive() && !tween.IsComplete() && !token.IsCancellationRequested)
             {
-                token.ThrowIfCancellationRequested();
-                await UniTask.Yield(token);
+                await UniTask.Yield();
             }
 
             // 取消时强制终止Tween

@@ -35,8 +35,8 @@ public class NewCalendarPanel : BasePanel
         DoMove();
 
         // Enables the card just after the last beaten day. With 3 days beaten this is "DateArea
-        // (4)".
-        if (BossList.cardSave.GetDays() < 25)
+        // (4)"; with all 24 beaten there is none.
+        if (BossList.cardSave.GetDays() < 24)
         {
             UIMethod.GetInstance().GetOrAddComponentInChild<Button>(ActiveObj, $"DateArea ({BossList.cardSave.GetDays() + 1})").interactable =
                 true;
@@ -194,6 +194,8 @@ public class NewCalendarPanel : BasePanel
         // Disabling the button first stops a second click from starting the same match twice
         // during the delay.
         UIMethod.GetInstance().GetOrAddComponentInChild<Button>(ActiveObj, $"DateArea ({NextDay})").interactable = false;
+        // The whole panel is locked too, so Exit cannot pop the day that this click opens.
+        UIMethod.GetInstance().GetOrAddComponent<CanvasGroup>(ActiveObj).interactable = false;
         AudioManager.GetInstance().Play(AudioName.Button);
         UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, $"DateArea ({NextDay})").DOScale(1.1f, 0.5f);
         // The 500 ms wait matches the 0.5 s scale tween, so the pop happens after the card has
@@ -212,6 +214,7 @@ public class NewCalendarPanel : BasePanel
     async UniTask ExitGame(string button)
     {
         UIMethod.GetInstance().GetOrAddComponentInChild<Button>(ActiveObj, button).interactable = false;
+        UIMethod.GetInstance().GetOrAddComponent<CanvasGroup>(ActiveObj).interactable = false;
         AudioManager.GetInstance().Play(AudioName.Button);
         DoMove(-1);
         // The 1500 ms wait matches the 1.5 s slide started by DoMove(-1), so the scene loads after

@@ -18,7 +18,7 @@ public class SceneControl
 
     public static SceneControl GetInstance()
     {
-        // Only logs; callers still get null when instance is unset.
+        // Only logs; callers still get null before GameRoot has made the controller.
         if (instance == null)
         {
             Debug.LogError("SceneControl is not initialized");
@@ -28,6 +28,7 @@ public class SceneControl
 
     public SceneControl()
     {
+        instance = this;
         dict_scene = new Dictionary<string, SceneBase>();
     }
 

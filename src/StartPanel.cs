@@ -16,7 +16,8 @@ public class StartPanel : BasePanel
     public static UIType uiType = new UIType(name, path);//叶片结构体 构建新结构体
 
     /// <summary>
-    /// Each handler gets its own button's name so that it can lock just that button.
+    /// Each handler gets its own button's name so that it can lock that button; it also locks the
+    /// whole panel, so a second button cannot pop and push while the first one waits.
     /// </summary>
     public StartPanel() : base(uiType) { }//构建新结构体添进叶片列表
 
@@ -66,6 +67,7 @@ public class StartPanel : BasePanel
         // 防止重复点击
         UnityEngine.UI.Button button_local = UIMethod.GetInstance().GetOrAddComponentInChild<UnityEngine.UI.Button>(ActiveObj, button);
         button_local.interactable = false;
+        UIMethod.GetInstance().GetOrAddComponent<CanvasGroup>(ActiveObj).interactable = false;
         AudioManager.GetInstance().Play(AudioName.Button);
         DoMoveButton(1);
 
@@ -85,6 +87,7 @@ public class StartPanel : BasePanel
         // 防止重复点击
         UnityEngine.UI.Button button_local = UIMethod.GetInstance().GetOrAddComponentInChild<UnityEngine.UI.Button>(ActiveObj, button);
         button_local.interactable = false;
+        UIMethod.GetInstance().GetOrAddComponent<CanvasGroup>(ActiveObj).interactable = false;
         AudioManager.GetInstance().Play(AudioName.Button);
         DoMoveButton(2);
 
@@ -101,6 +104,7 @@ public class StartPanel : BasePanel
         // 防止重复点击
         UnityEngine.UI.Button button_local = UIMethod.GetInstance().GetOrAddComponentInChild<UnityEngine.UI.Button>(ActiveObj, button);
         button_local.interactable = false;
+        UIMethod.GetInstance().GetOrAddComponent<CanvasGroup>(ActiveObj).interactable = false;
         AudioManager.GetInstance().Play(AudioName.Button);
         DoMoveButton(3);
 
@@ -120,6 +124,7 @@ public class StartPanel : BasePanel
         // 防止重复点击
         UnityEngine.UI.Button button_local = UIMethod.GetInstance().GetOrAddComponentInChild<UnityEngine.UI.Button>(ActiveObj, button);
         button_local.interactable = false;
+        UIMethod.GetInstance().GetOrAddComponent<CanvasGroup>(ActiveObj).interactable = false;
         AudioManager.GetInstance().Play(AudioName.Button);
         DoMoveButton(4);
 

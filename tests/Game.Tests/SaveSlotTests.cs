@@ -74,7 +74,7 @@ public class SaveSlotTests : Play
         Assert.Equal("123456", field.text);
         Do("type CTag ");
         Assert.Equal("种子不为空", Text("Seed2"));
-        Assert.Equal(seed, Save(2).seed);
+        Assert.Equal(123456, Save(2).seed);
 
         int other = SeedFor("Merchant");
         Do("type CTag " + other);
@@ -101,6 +101,11 @@ public class SaveSlotTests : Play
 
         Do("click Exit", "wait 3");
         Assert.Contains("StartPanel", Screen);
+
+        // A slot with all 24 days won opens with no day to play.
+        Save(1).DAYS = 24;
+        Do("click Button1", "wait 1", "click Save1", "wait 3");
+        Assert.DoesNotContain(Find("AllContainer").GetComponentsInChildren<Button>(), b => b.interactable);
         NoExceptions();
     }
 

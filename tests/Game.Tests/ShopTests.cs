@@ -200,6 +200,11 @@ public class ShopTests : Play
         Assert.Equal("Groups", CardList.Instance.goodGroupcards.Single().addCardType.goodCard.name);
         Assert.Equal(8, Hand.Count);
         Assert.Equal("1/5", Text("CookNumText"));
+
+        // The owned effect's kind is left once, as its level-up; then none is drawn by that kind.
+        var groups = Resources.Load<GoodCard>("Card/Good/Groups");
+        Assert.Equal(groups.cardType, GoodCardDeck.Instance.GetCard(groups).addCardType.goodCard.cardType);
+        Assert.Null(GoodCardDeck.Instance.GetCard(groups));
         NoExceptions();
     }
 
