@@ -152,7 +152,7 @@ public class CalendarPanel : BasePanel
         GameRoot.GetInstance().UIManager_Root.Push(new GamePanel
         {
             cardSave = BossList.GetCardSave(), cardBoss = BossList.GetCardBoss(NextDay),
-            cardMoney = BossList.GetCardMoney(),Seed=BossList.cardSave.GetSeed(),BossList_ = BossList
+            cardMoney = BossList.GetCardMoney(),Seed=BossList.cardSave.GetSeed(),BossList = BossList
         });
         // The loading panel covers the game panel for 5000 ms and is then popped to reveal it.
         GameRoot.GetInstance().UIManager_Root.Push(new LoadGamePanel());

@@ -17,7 +17,7 @@ public class CheckoutPanel : BasePanel
     private static readonly string path = "UI/Panel/UsePanel/CheckoutPanel";
     public static UIType uiType = new UIType(name, path);
 
-    public BossList _BossList;
+    public BossList BossList;
     private CancellationTokenSource cts;
     TextMeshProUGUI Word_Text;
     Image ShowImage;
@@ -86,7 +86,7 @@ public class CheckoutPanel : BasePanel
     {
         DoMove(0);
         await UniTask.Delay(TimeSpan.FromSeconds(0.5));
-        await ShowTextWithFadeInOnly(Word_Text, GetWord(_BossList), duration: 4.0f, ct: cts.Token);
+        await ShowTextWithFadeInOnly(Word_Text, GetWord(BossList), duration: 4.0f, ct: cts.Token);
         await UniTask.Delay(TimeSpan.FromSeconds(3));
         DoMove(1);
         await UniTask.Delay(TimeSpan.FromSeconds(1), cancellationToken: cts.Token);

@@ -15,7 +15,7 @@ public class EscPanel : BasePanel
     private static readonly string path = "UI/Panel/UsePanel/EscPanel";
     public static UIType uiType = new UIType(name, path);
 
-    public BossList BossList__;
+    public BossList BossList;
 
     public EscPanel() : base(uiType)
     {
@@ -129,7 +129,7 @@ public class EscPanel : BasePanel
         }
         else
         {
-            switch (BossList__.cardSave.GetDays() % 3)
+            switch (BossList.cardSave.GetDays() % 3)
             {
                 case 0:
                     AudioManager.GetInstance().Stop(AudioName.Boss1);
@@ -152,7 +152,7 @@ public class EscPanel : BasePanel
         }
         else
         {
-            switch (BossList__.cardSave.GetDays() % 3)
+            switch (BossList.cardSave.GetDays() % 3)
             {
                 case 0:
                     AudioManager.GetInstance().Play(AudioName.Boss1);
@@ -186,9 +186,9 @@ public class EscPanel : BasePanel
 
         GameRoot.GetInstance().UIManager_Root.Pop();
 
-        Debug.Log("thisDay:" + BossList__.cardSave.DAYS);
+        Debug.Log("thisDay:" + BossList.cardSave.DAYS);
 
-        GameRoot.GetInstance().UIManager_Root.Push(new NewCalendarPanel() { BossList = BossList__ });
+        GameRoot.GetInstance().UIManager_Root.Push(new NewCalendarPanel() { BossList = BossList });
 
         UIMethod.GetInstance().GetOrAddComponentInChild<Button>(ActiveObj, button).interactable = true;
     }

@@ -147,10 +147,10 @@ public class FinalPanel : BasePanel
         // finish.
         await UniTask.Delay(500);
         //返回菜单
-        var S_Start = new S_Start();
+        var sStart = new S_Start();
         // Pop before loading the menu scene so this panel is not left on the UI stack.
         GameRoot.GetInstance().UIManager_Root.Pop();
-        GameRoot.GetInstance().SceneControl_Root.LoadScene(S_Start.SceneName, S_Start);
+        GameRoot.GetInstance().SceneControl_Root.LoadScene(sStart.SceneName, sStart);
     }
 
     /// <summary>

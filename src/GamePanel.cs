@@ -12,7 +12,7 @@ public class GamePanel : BasePanel
     public CardSave cardSave;
     public CardBoss cardBoss;
     public CardMoney cardMoney;
-    public BossList BossList_;
+    public BossList BossList;
 
     public GamePanel() : base(uiType)
     {
@@ -177,7 +177,7 @@ public class GamePanel : BasePanel
         // Pauses play before the settings panel is pushed.
         FoodCardGroup.Instance.isStopGame = true;
         await UniTask.Delay(100);
-        GameRoot.GetInstance().UIManager_Root.Push(new EscPanel { BossList__ = BossList_ });
+        GameRoot.GetInstance().UIManager_Root.Push(new EscPanel { BossList = BossList });
         UIMethod.GetInstance().GetOrAddComponentInChild<UnityEngine.UI.Button>(ActiveObj, "SettingButton").interactable =
             true;
     }
@@ -196,24 +196,24 @@ public class GamePanel : BasePanel
         {
             // Days below 23 advance to the next day and clear the day's food cards; reaching 23
             // with a successful day ends the run as a win.
-            if (BossList_.cardSave.DAYS < 23)
+            if (BossList.cardSave.DAYS < 23)
             {
                 GameRoot.GetInstance().UIManager_Root.Pop();
-                BossList_.cardSave.foodSavecards.Clear();
-                BossList_.cardSave.DAYS += 1;
-                GameRoot.GetInstance().UIManager_Root.Push(new NewCalendarPanel { BossList = BossList_ });
+                BossList.cardSave.foodSavecards.Clear();
+                BossList.cardSave.DAYS += 1;
+                GameRoot.GetInstance().UIManager_Root.Push(new NewCalendarPanel { BossList = BossList });
             }
             else
             {
                 GameRoot.GetInstance().UIManager_Root.Pop();
-                GameRoot.GetInstance().UIManager_Root.Push(new FinalPanel { isSuccess = true, bossList = BossList_ });
+                GameRoot.GetInstance().UIManager_Root.Push(new FinalPanel { isSuccess = true, bossList = BossList });
             }
         }
         else
         {
             // A failed day ends the run at once regardless of day count.
             GameRoot.GetInstance().UIManager_Root.Pop();
-            GameRoot.GetInstance().UIManager_Root.Push(new FinalPanel { isSuccess = false, bossList = BossList_ });
+            GameRoot.GetInstance().UIManager_Root.Push(new FinalPanel { isSuccess = false, bossList = BossList });
         }
     }
 }

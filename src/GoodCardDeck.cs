@@ -339,9 +339,9 @@ public class GoodCardDeck : MonoBehaviour
     void OnCardSelectionChanged(Card card)
     {
         //给延迟的方法
-        StartCoroutine(pj());
+        StartCoroutine(Refresh_ItcanbeSelect());
     }
-    internal static IEnumerator pj()
+    internal static IEnumerator Refresh_ItcanbeSelect()
     {
         // Waits one frame so this runs after the selection change has been handled.
         yield return null;
@@ -374,11 +374,11 @@ public class GoodCardDeck : MonoBehaviour
             var cost = (isfreecard ? "免费" : ((price_percent == 1 ? "" : price_percent == 0.75 ? "打折" : "清仓")) + "售价:" +
                 $"{(int)(goodcard.GetPrice() * price_percent)}");
 
-            var CTList = new List<UniTask>();
-            CTList.Add(ShowTextWithFadeInOnly(show_name.GetComponentsInChildren<TextMeshProUGUI>()[0], name, time));
-            CTList.Add(ShowTextWithFadeInOnly(show_description.GetComponentsInChildren<TextMeshProUGUI>()[0], description, time));
-            CTList.Add(ShowTextWithFadeInOnly(show_cost.GetComponentsInChildren<TextMeshProUGUI>()[0], cost, time));
-            await UniTask.WhenAll(CTList);
+            var tasks = new List<UniTask>();
+            tasks.Add(ShowTextWithFadeInOnly(show_name.GetComponentsInChildren<TextMeshProUGUI>()[0], name, time));
+            tasks.Add(ShowTextWithFadeInOnly(show_description.GetComponentsInChildren<TextMeshProUGUI>()[0], description, time));
+            tasks.Add(ShowTextWithFadeInOnly(show_cost.GetComponentsInChildren<TextMeshProUGUI>()[0], cost, time));
+            await UniTask.WhenAll(tasks);
         }
     }
     private async UniTask ShowTextWithFadeInOnly(

@@ -221,9 +221,9 @@ public class GoodCardShop : MonoBehaviour
                 DoButtonScaleAndActive(button_Refresh_GoodCard, true);
                 DoButtonScaleAndActive(button_UseCard_____Card, true);
                 DoButtonScaleAndActive(button_Day_End_SaveCard, true);
-                Do____ShopGroupActive(cookShopGroup, true);
-                Do____ShopGroupActive(goodShopGroup, true);
-                Do____ShopGroupActive(bookShopGroup, true);
+                DoShopGroupActive(cookShopGroup, true);
+                DoShopGroupActive(goodShopGroup, true);
+                DoShopGroupActive(bookShopGroup, true);
             }
             else {
                 button_Day_End_SaveCard_Text.text = "结束今天";
@@ -272,9 +272,9 @@ public class GoodCardShop : MonoBehaviour
                 DoButtonScaleAndActive(button_Refresh_GoodCard, false);
                 DoButtonScaleAndActive(button_UseCard_____Card, false);
                 DoButtonScaleAndActive(button_Day_End_SaveCard, false);
-                Do____ShopGroupActive(cookShopGroup, false);
-                Do____ShopGroupActive(goodShopGroup, false);
-                Do____ShopGroupActive(bookShopGroup, false);
+                DoShopGroupActive(cookShopGroup, false);
+                DoShopGroupActive(goodShopGroup, false);
+                DoShopGroupActive(bookShopGroup, false);
             }
             else {
                 DoButtonScaleAndActive(button_Day_End_SaveCard, false);
@@ -309,7 +309,7 @@ public class GoodCardShop : MonoBehaviour
         }
 
     }
-    private void Do____ShopGroupActive(GameObject group, bool isActive)
+    private void DoShopGroupActive(GameObject group, bool isActive)
     {
         if (isActive)
         {
@@ -735,14 +735,14 @@ public class GoodCardShop : MonoBehaviour
 
         // Children are copied first because SetParent inside the loop changes the group's child
         // list while it is being walked.
-        List<Transform> cardsssolt = new ();
+        List<Transform> cardslots = new ();
 
         foreach (Transform card in cardgroup)
         {
-            cardsssolt.Add(card.transform);
+            cardslots.Add(card.transform);
         }
 
-        foreach (Transform cardsolt in cardsssolt)
+        foreach (Transform cardsolt in cardslots)
         {
             if(cardsolt == null) { continue; }
             Card card = cardsolt.GetComponentInChildren<Card>();
@@ -855,15 +855,15 @@ public class GoodCardShop : MonoBehaviour
 
     async void CardPointerEnter(Card card) {
         hoveredCard = card;
-        await Show____Card(hoveredCard);
+        await ShowCard(hoveredCard);
     }
 
     async void CardPointerExit(Card card) {
         hoveredCard = null;
-        await Show____Card(hoveredCard);
+        await ShowCard(hoveredCard);
     }
 
-    async UniTask Show____Card(Card card)
+    async UniTask ShowCard(Card card)
     {
         if (card) {
             switch (card.addCardType.cardType) {

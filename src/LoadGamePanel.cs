@@ -25,12 +25,12 @@ public class LoadGamePanel : BasePanel
     {
         #region Slider
 
-        var Slider = UIMethod.GetInstance().GetOrAddComponentInChild<Slider>(ActiveObj, "Slider");
-        Slider.minValue = 0;
-        Slider.maxValue = 100;
-        Slider.value = 0;
-        Slider.DOKill();
-        Slider.DOValue(100f, 4).SetEase(Ease.Linear);
+        var slider = UIMethod.GetInstance().GetOrAddComponentInChild<Slider>(ActiveObj, "Slider");
+        slider.minValue = 0;
+        slider.maxValue = 100;
+        slider.value = 0;
+        slider.DOKill();
+        slider.DOValue(100f, 4).SetEase(Ease.Linear);
 
         #endregion
     }

@@ -207,8 +207,8 @@ public class NewCalendarPanel : BasePanel
         Debug.Log(
             $"当前种子为：{BossList.cardSave.GetSeed()}/   /当前天数为：{NextDay}天/   /当前Boss为：{BossList.GetCardBoss(NextDay)}");
         GameRoot.GetInstance().UIManager_Root.Push(new GamePanel()
-            { cardSave = BossList.GetCardSave(), cardBoss = BossList.GetCardBoss(NextDay), cardMoney = BossList.GetCardMoney(), Seed = BossList.cardSave.GetSeed(), BossList_ = BossList});
-        GameRoot.GetInstance().UIManager_Root.Push(new CheckoutPanel(){_BossList = BossList});
+            { cardSave = BossList.GetCardSave(), cardBoss = BossList.GetCardBoss(NextDay), cardMoney = BossList.GetCardMoney(), Seed = BossList.cardSave.GetSeed(), BossList = BossList});
+        GameRoot.GetInstance().UIManager_Root.Push(new CheckoutPanel(){BossList = BossList});
     }
 
     async UniTask ExitGame(string button)
@@ -357,20 +357,20 @@ public class NewCalendarPanel : BasePanel
                     float space = bias;
                     // The slide gets 1.0 s, so the pulse (0.1 s + 0.1 s) and the slide together
                     // take 1.2 s.
-                    float bossMold = moveDuration - 0.5f;
-                    RectTransform cardd = UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, $"DateArea ({BossList.cardSave.GetDays()})");
+                    float slideDuration = moveDuration - 0.5f;
+                    RectTransform dateArea = UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, $"DateArea ({BossList.cardSave.GetDays()})");
                     Image image = UIMethod.GetInstance().GetOrAddComponentInChild<Image>(ActiveObj, $"DateArea ({BossList.cardSave.GetDays()})");
                     // The original scale is captured before scaling, so the second step returns
                     // the card to exactly that size.
-                    Vector3 defaultScale = cardd.localScale;
+                    Vector3 defaultScale = dateArea.localScale;
                     Color targetColor = new Color32(86, 246, 51, 255);
                     DG.Tweening.Sequence sequence = DOTween.Sequence();
                     float animDuration = 0.1f;
-                    sequence.Append(cardd.DOScale(1.1f, animDuration));
+                    sequence.Append(dateArea.DOScale(1.1f, animDuration));
                     // Join runs the colour change together with the scale-up, not after it.
                     sequence.Join(image.DOColor(targetColor, animDuration));
-                    sequence.Append(cardd.DOScale(defaultScale, animDuration));
-                    sequence.Append(calendar.DOAnchorPos(new Vector2(space, 0), bossMold).SetRelative(true));
+                    sequence.Append(dateArea.DOScale(defaultScale, animDuration));
+                    sequence.Append(calendar.DOAnchorPos(new Vector2(space, 0), slideDuration).SetRelative(true));
                     sequence.Play();
                 }
                 else

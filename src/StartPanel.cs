@@ -53,8 +53,8 @@ public class StartPanel : BasePanel
         button2Component.onClick.AddListener(async () => await Continue("Button2"));
         var button3Component = UIMethod.GetInstance().GetOrAddComponentInChild<Button>(ActiveObj, "Button3");
         button3Component.onClick.AddListener(async () => await OptionPl("Button3"));
-        var buttonComponent = UIMethod.GetInstance().GetOrAddComponentInChild<Button>(ActiveObj, "Button4");
-        buttonComponent.onClick.AddListener(async () => await ExitGame("Button4"));
+        var button4Component = UIMethod.GetInstance().GetOrAddComponentInChild<Button>(ActiveObj, "Button4");
+        button4Component.onClick.AddListener(async () => await ExitGame("Button4"));
 
     }
     #region 四个按钮的响应函数
@@ -161,8 +161,8 @@ public class StartPanel : BasePanel
                 break;
             case 1:
                 /// 开始游戏点击响应///
-                RectTransform SButton1 = UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "Button1");
-                SButton1.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.5f);
+                RectTransform pressedButton = UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "Button1");
+                pressedButton.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.5f);
 
                 /// 此按钮放大 其他按键滑出/////
                 RectTransform Button2 = UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "Button2");
@@ -176,8 +176,8 @@ public class StartPanel : BasePanel
                 break;
             case 2:
                 //继续游戏点击响应//
-                SButton1 = UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "Button2");
-                SButton1.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.5f);
+                pressedButton = UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "Button2");
+                pressedButton.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.5f);
 
                 Button1 = UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "Button1");
                 Button3 = UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "Button3");
@@ -188,8 +188,8 @@ public class StartPanel : BasePanel
                 break;
             case 3:
                 //option点击响应//
-                SButton1 = UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "Button3");
-                SButton1.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.5f);
+                pressedButton = UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "Button3");
+                pressedButton.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.5f);
 
                 Button1 = UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "Button1");
                 Button2 = UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "Button2");
@@ -200,8 +200,8 @@ public class StartPanel : BasePanel
                 break;
             case 4:
                 //退出游戏点击响应//
-                SButton1 = UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "Button4");
-                SButton1.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.5f);
+                pressedButton = UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "Button4");
+                pressedButton.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.5f);
 
                 Button1 = UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "Button1");
                 Button2 = UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "Button2");
