@@ -150,9 +150,6 @@ public class CheckoutPanel : BasePanel
             cg = textComponent.gameObject.AddComponent<CanvasGroup>();
         }
 
-        // 存储原始颜色
-        Color originalColor = textComponent.color;
-
         // 设置初始状态
         textComponent.text = message;
         cg.alpha = 0f;

@@ -345,8 +345,6 @@ public class CookCardDeck : MonoBehaviour
     internal static IEnumerator Refresh_ItcanbeSelect()
     {
         yield return null;
-        var selectcards = CardList.Instance.cookcards.Where(c => c.Selected).ToList();
-        int num = selectcards.Count;
         foreach (var change_card in CardList.Instance.cookcards)
         {
             change_card.itcanbeSelect = false; // 可以被选上为默认值,点击一张后 当前能被打出的卡片更新
@@ -394,7 +392,6 @@ public class CookCardDeck : MonoBehaviour
         if (!textComponent.TryGetComponent<CanvasGroup>(out var cg))
             cg = textComponent.gameObject.AddComponent<CanvasGroup>();
 
-        var targetColor = textComponent.color;
         textComponent.text = message;
 
         cg.alpha = 0f; // 初始透明
@@ -406,9 +403,8 @@ public class CookCardDeck : MonoBehaviour
     }
     private async UniTask DoFade(CanvasGroup cg, float from, float to, float duration, CancellationToken ct)
     {
-        await UniTask.Create(async _ =>
+        await UniTask.Create(async token =>
         {
-            var token = _;
             // setImmediately = true snaps alpha to from before fading.
             var alphaTween = cg.DOFade(to, duration).From(from, true).SetEase(Ease.OutQuad);
 

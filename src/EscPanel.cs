@@ -237,12 +237,10 @@ public class EscPanel : BasePanel
         switch (slider_name)
         {
             case "Slider2":
-                var BGM = slider.value;
-                AudioManager.GetInstance().SetVolumn_BGM(BGM);
+                AudioManager.GetInstance().SetVolumn_BGM(slider.value);
                 break;
             case "Slider3":
-                var SE = slider.value;
-                AudioManager.GetInstance().SetVolumn_SE(SE);
+                AudioManager.GetInstance().SetVolumn_SE(slider.value);
                 break;
         }
     }
@@ -258,37 +256,37 @@ public class EscPanel : BasePanel
             case 0:
                 // From() starts each element at the given offset and eases it to its prefab
                 // position, so layout changes need no code changes.
-                DOTweenModuleUI.DOAnchorPos((UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle1")), new Vector2(200f, 200f), 0.5f).From();
+                UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle1").DOAnchorPos(new Vector2(200f, 200f), 0.5f).From();
 
-                DOTweenModuleUI.DOAnchorPosY((UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle2")), -100, 0.8f).From();
-                DOTweenModuleUI.DOAnchorPosY((UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle3")), -100, 0.7f).From();
+                UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle2").DOAnchorPosY(-100, 0.8f).From();
+                UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle3").DOAnchorPosY(-100, 0.7f).From();
 
-                DOTweenModuleUI.DOAnchorPosY(UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle4"), -100, 0.6f).From();
+                UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle4").DOAnchorPosY(-100, 0.6f).From();
 
-                DOTweenModuleUI.DOAnchorPosX(UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ExitGameButton"), -200, 0.5f).From();
+                UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ExitGameButton").DOAnchorPosX(-200, 0.5f).From();
 
-                DOTweenModuleUI.DOAnchorPosX(UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ReturnToButton"), -200, 0.5f).From();
+                UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ReturnToButton").DOAnchorPosX(-200, 0.5f).From();
                 break;
             case 1:
-                DOTweenModuleUI.DOAnchorPosY(UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle2"), -1000, 0.5f);
-                DOTweenModuleUI.DOAnchorPosY(UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle3"), -1000, 0.5f);
-                DOTweenModuleUI.DOAnchorPosY(UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle4"), -1000, 0.5f);
+                UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle2").DOAnchorPosY(-1000, 0.5f);
+                UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle3").DOAnchorPosY(-1000, 0.5f);
+                UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle4").DOAnchorPosY(-1000, 0.5f);
                 UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ExitGameButton").DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.5f);
 
                 break;
             case 2:
-                DOTweenModuleUI.DOAnchorPosY(UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle2"), -1000, 0.5f);
-                DOTweenModuleUI.DOAnchorPosY(UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle3"), -1000, 0.5f);
-                DOTweenModuleUI.DOAnchorPosY(UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle4"), -1000, 0.5f);
+                UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle2").DOAnchorPosY(-1000, 0.5f);
+                UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle3").DOAnchorPosY(-1000, 0.5f);
+                UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle4").DOAnchorPosY(-1000, 0.5f);
                 UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ReturnToButton").DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.5f);
                 break;
             default:
-                DOTweenModuleUI.DOAnchorPos((UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle1")), new Vector2(200f, 200f), 0.5f);
-                DOTweenModuleUI.DOAnchorPosY(UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle2"), -1000, 0.5f);
-                DOTweenModuleUI.DOAnchorPosY(UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle3"), -1000, 0.5f);
-                DOTweenModuleUI.DOAnchorPosY(UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle4"), -1000, 0.5f);
-                DOTweenModuleUI.DOAnchorPosX(UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ExitGameButton"), -1000, 0.5f);
-                DOTweenModuleUI.DOAnchorPosX(UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ReturnToButton"), -1000, 0.5f);
+                UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle1").DOAnchorPos(new Vector2(200f, 200f), 0.5f);
+                UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle2").DOAnchorPosY(-1000, 0.5f);
+                UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle3").DOAnchorPosY(-1000, 0.5f);
+                UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ATitle4").DOAnchorPosY(-1000, 0.5f);
+                UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ExitGameButton").DOAnchorPosX(-1000, 0.5f);
+                UIMethod.GetInstance().GetOrAddComponentInChild<RectTransform>(ActiveObj, "ReturnToButton").DOAnchorPosX(-1000, 0.5f);
                 break;
         }
     }

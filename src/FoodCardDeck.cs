@@ -210,8 +210,7 @@ public class FoodCardDeck : MonoBehaviour
             return cards[cards.Count - 1];
         // A new generator is built from the stored seed on each draw, so a given seed and pile
         // size always give the same index.
-        System.Random _s = new System.Random(CardList.Instance.GetSeed());
-        int index = _s.Next(cards.Count);
+        int index = new System.Random(CardList.Instance.GetSeed()).Next(cards.Count);
         (cards[cards.Count - 1], cards[index]) = (cards[index], cards[cards.Count - 1]);
         return cards[cards.Count - 1];
     }
@@ -371,11 +370,8 @@ public class FoodCardDeck : MonoBehaviour
     }
     private IEnumerator EnsureUpdateSelectionStatus()
     {
-        // Every ingredient card is left unselectable no matter what was selected. The count is not
-        // used.
+        // Every ingredient card is left unselectable no matter what was selected.
         yield return null;
-        var selectedCount = CardList.Instance.foodcards.Where(c => c.Selected).ToList().Count;
-
         foreach (var item in CardList.Instance.foodcards)
         {
             item.itcanbeSelect = false;
@@ -417,8 +413,6 @@ public class FoodCardDeck : MonoBehaviour
         // 取得 CanvasGroup（沒有則補上）
         if (!textComponent.TryGetComponent<CanvasGroup>(out var cg))
             cg = textComponent.gameObject.AddComponent<CanvasGroup>();
-
-        Color textColor = textComponent.color;
 
         // 設定內容與初始狀態
         textComponent.text = message;

@@ -168,7 +168,7 @@ public class GoodCardDeck : MonoBehaviour
             {
                 // Tuple swap of the match with the last element. If nothing matches, no card is
                 // used and null is returned.
-                cards[cards.Count - 1] = (cards[i], cards[i] = cards[cards.Count - 1]).Item1;
+                (cards[cards.Count - 1], cards[i]) = (cards[i], cards[cards.Count - 1]);
                 found = true;
                 break;
             }
@@ -201,10 +201,9 @@ public class GoodCardDeck : MonoBehaviour
         }
         // A new generator is seeded each call, so the same seed value always gives the same index
         // for the same count.
-        System.Random random = new System.Random(CardList.Instance.GetSeed());
-        int randomcounts = random.Next(cards.Count);
+        int index = new System.Random(CardList.Instance.GetSeed()).Next(cards.Count);
         // Same swap-to-end as FindCard, so the caller can remove the returned card.
-        cards[cards.Count - 1] = (cards[randomcounts], cards[randomcounts] = cards[cards.Count - 1]).Item1;
+        (cards[cards.Count - 1], cards[index]) = (cards[index], cards[cards.Count - 1]);
 
         return cards[cards.Count - 1];
     }
@@ -393,7 +392,6 @@ public class GoodCardDeck : MonoBehaviour
         }
         // Reuses an existing CanvasGroup or adds one, so the fade works on any text.
         var cg = textComponent.TryGetComponent<CanvasGroup>(out CanvasGroup canvas) ? canvas : textComponent.gameObject.AddComponent<CanvasGroup>();
-        var originalColor = textComponent.color;
         textComponent.text = message;
         cg.alpha = 0f;
         // Keeps the fade between 0.05 and 1 seconds, so a 0 duration still fades in 0.05 seconds.

@@ -53,8 +53,6 @@ public class GoodCardMoney : MonoBehaviour
     // 0 非属性牌 1 属性牌 2 稀有属性牌
     public static void GOOD_CARD_INCOME(int LevelUp=0)
     {        
-        //访问单例
-        GoodCardMoney var = GoodCardMoney.Instance;
         Debug.Log("GoodCardMoney GOOD_CARD_INCOME");
         
         //根据牌的属性进行收益
@@ -78,8 +76,7 @@ public class GoodCardMoney : MonoBehaviour
     //可以启用银行卡+自动获取收益
     public static void COOK_CARD_BANK(bool is_use)
     {
-        GoodCardMoney var = GoodCardMoney.Instance;
-        var.isDoubleInterest = is_use;
+        Instance.isDoubleInterest = is_use;
 
     }
 

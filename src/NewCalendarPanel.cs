@@ -354,7 +354,6 @@ public class NewCalendarPanel : BasePanel
                 // strip slides.
                 if (BossList.cardSave.GetDays() > 0)
                 {
-                    float space = bias;
                     // The slide gets 1.0 s, so the pulse (0.1 s + 0.1 s) and the slide together
                     // take 1.2 s.
                     float slideDuration = moveDuration - 0.5f;
@@ -370,14 +369,12 @@ public class NewCalendarPanel : BasePanel
                     // Join runs the colour change together with the scale-up, not after it.
                     sequence.Join(image.DOColor(targetColor, animDuration));
                     sequence.Append(dateArea.DOScale(defaultScale, animDuration));
-                    sequence.Append(calendar.DOAnchorPos(new Vector2(space, 0), slideDuration).SetRelative(true));
+                    sequence.Append(calendar.DOAnchorPos(new Vector2(bias, 0), slideDuration).SetRelative(true));
                     sequence.Play();
                 }
                 else
                 {
-                    float space = bias;
-                    Vector2 target11 = new Vector2(space, 0);
-                    calendar.DOAnchorPos(target11, moveDuration).SetRelative(true);
+                    calendar.DOAnchorPos(new Vector2(bias, 0), moveDuration).SetRelative(true);
                 }
                 
                 break;

@@ -74,14 +74,12 @@ public class OptionPanel : BasePanel
         // 暂时禁用所有图鉴按钮
         foreach (var button in buttonNames)
         {
-            UnityEngine.UI.Button button_local = UIMethod.GetInstance().GetOrAddComponentInChild<UnityEngine.UI.Button>(ActiveObj, button);
-            button_local.interactable = false;
+            UIMethod.GetInstance().GetOrAddComponentInChild<UnityEngine.UI.Button>(ActiveObj, button).interactable = false;
         }
         await UniTask.Delay(System.TimeSpan.FromSeconds(1));
         foreach (var button in buttonNames)
         {
-            UnityEngine.UI.Button button_local = UIMethod.GetInstance().GetOrAddComponentInChild<UnityEngine.UI.Button>(ActiveObj, button);
-            button_local.interactable = true;
+            UIMethod.GetInstance().GetOrAddComponentInChild<UnityEngine.UI.Button>(ActiveObj, button).interactable = true;
         }
     }
     #endregion
@@ -132,12 +130,10 @@ public class OptionPanel : BasePanel
         // 设置Option音量
         switch (slider_name) {
             case "Slider2":
-                float volumn_bgm = slider.value;
-                AudioManager.GetInstance().SetVolumn_BGM(volumn_bgm);
+                AudioManager.GetInstance().SetVolumn_BGM(slider.value);
                 break;
             case "Slider3":
-                float volumn_se = slider.value;
-                AudioManager.GetInstance().SetVolumn_SE(volumn_se);
+                AudioManager.GetInstance().SetVolumn_SE(slider.value);
                 break;
             default:
                 break;
