@@ -496,7 +496,6 @@ public class GoodCardShop : MonoBehaviour
             // paid for, or qualify under the most-type rule.
             CardList.Instance.cardSave.AddDate(2);
             isFreeBookCard = false;
-            //需求检测（20250629）
             if (isFreeRefreshBookCard)
             {
                 isFreeRefreshBookCard = false;
@@ -538,7 +537,6 @@ public class GoodCardShop : MonoBehaviour
             CardList.Instance.cardSave.AddDate(2);
             // Refreshing the staff row gives up the free staff purchase for the rest of the day.
             isFreeCookCard = false;
-            //需求检测（20250629）
             if (isFreeRefreshCookCard)
             {
                 isFreeRefreshCookCard = false;
@@ -576,7 +574,6 @@ public class GoodCardShop : MonoBehaviour
             CardList.Instance.cardSave.AddDate(2);
             // Refreshing the effect row gives up the free effect purchase for the rest of the day.
             isFreeGoodCard = false;
-            //需求检测（20250629）
             if (isFreeRefreshGoodCard)
             {
                 isFreeRefreshGoodCard = false;

@@ -343,7 +343,7 @@ public class NewCalendarPanel : BasePanel
                 // This undoes both the IniDateArea offset and the one-card slide from case 0.
                 // Those add up to days + 2 cards in every case. With 3 days this is 722.5 × 5 =
                 // 3612.5. With 0 days it is 1 + 1 = 2 cards.
-                float endProgress = 722.5f * (BossList.cardSave.GetDays() + 2);
+                float endProgress = -bias * (BossList.cardSave.GetDays() + 2);
                 Vector2 target = new Vector2(endProgress, 0);
                 // SetRelative makes the target an offset from the current anchor position, not an
                 // absolute position.

@@ -140,7 +140,7 @@ public static class SaveSystem
 
             string jsonText = File.ReadAllText(fullPath, Encoding.UTF8);
 
-            // 2. 直接转换数据
+            // 直接转换数据
             T result = JsonUtility.FromJson<T>(jsonText);
 
             Debug.Log($"加载成功：{fullPath}");
